@@ -1,0 +1,34 @@
+using UnityEngine;
+
+public class WalkerScript : MonoBehaviour
+{
+    [SerializeField] private Foot _foot;
+    private Vector2 _parentPos;
+    // Start is called before the first frame update
+    void Start()
+    {
+        
+    }
+
+    // Update is called once per frame
+    void Update()
+    {
+        _parentPos = transform.parent.position;
+    }
+    private void OnTriggerEnter2D(Collider2D col)
+    {
+        if (col.CompareTag("Ground"))
+        {
+            // The direction is the parent position minus itself, a zero vector; 64 is the layer 6
+            // mask.
+            RaycastHit2D hit = Physics2D.Raycast(_parentPos, new Vector2(_parentPos.x, _parentPos.y) - _parentPos, Mathf.Infinity , 64);
+            if(hit)
+            {
+                _foot.StickTo(hit.point);
+            }
+        }
+    }
+    private void OnTriggerExit2D(Collider2D col)
+    {
+    }
+}
