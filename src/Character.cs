@@ -48,7 +48,8 @@ public class Character : MonoBehaviour
     }
     private void Start()
     {
-
+        foreach (Weapon w in weapons)
+            w.Wield(this);
     }
     private void OnEnable()
     {
@@ -78,7 +79,8 @@ public class Character : MonoBehaviour
 
         // Hits decay at ten per second, so buffered damage lands only after a pause in hits; three
         // quick hits delay it by about 0.3 s.
-        _hitsTaken -= Time.deltaTime * 10;
+        if (_hitsTaken > 0)
+            _hitsTaken -= Time.deltaTime * 10;
         if (_hitsTaken <= 0 && _damageTaken > 0)
         {
             ReduceHealth(_damageTaken);
@@ -129,11 +131,10 @@ public class Character : MonoBehaviour
     {
         enabled = false;
         Debug.Log("Character: " + gameObject.name + " disabled temporarily.");
-
-
-
-
-        enabled = false;
+        Awake();
+        _damageTaken = 0f;
+        _hitsTaken = 0f;
+        enabled = true;
         Debug.Log("Character: " + gameObject.name + " reset.");
     }
     public void HealShell(float heal)

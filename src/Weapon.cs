@@ -25,9 +25,9 @@ public class Weapon : MonoBehaviour
     {
         if (col.tag == "Body")
         {
-            // Damage is always type 1 and adds the wielder's power, so Wield must run before any
-            // hit.
-            col.GetComponentInParent<Character>().TakeDamage(_power + _wielder.PowerLevel, 1, (_power + _wielder.PowerLevel), col.ClosestPoint(transform.position));
+            // Damage is of the weapon's own type and adds the wielder's power, so Wield must run
+            // before any hit.
+            col.GetComponentInParent<Character>().TakeDamage(_power + _wielder.PowerLevel, _damageType, (_power + _wielder.PowerLevel), col.ClosestPoint(transform.position));
         }
     }
     public void Wield(Character c)
