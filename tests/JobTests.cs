@@ -183,6 +183,7 @@ public class JobTests
         Do("key Return", "touch Warrior Ground", "move 1 0", "wait 0.1");
         Assert.Equal(270f, Angle("MoveBody"), 3);
         Assert.Equal(270f, Angle("Head"), 3);
+        Assert.Equal(new Vector2(10, 1), Position("Camera"));
         Do("key Space");
         Assert.Equal(Vector2.zero, Position("Camera"));
     }
