@@ -172,7 +172,7 @@ namespace UnityEngine
 
         // Calls a message on every script of the object that has it, with the argument when it
         // takes one, as SendMessage does.
-        public static void Send(GameObject target, string message, object argument = null)
+        internal static void Send(GameObject target, string message, object argument = null)
         {
             foreach (MonoBehaviour m in target.GetComponents<MonoBehaviour>())
                 Send(m, message, argument);

@@ -88,7 +88,7 @@ namespace UnityEngine
 
     public class Collision2D
     {
-        public Collision2D(Collider2D collider) { this.collider = collider; }
+        internal Collision2D(Collider2D collider) { this.collider = collider; }
         public Collider2D collider { get; }
     }
 
