@@ -92,10 +92,11 @@ public class Character : MonoBehaviour
     {
         healthBar.localScale = new Vector3(health, 1);
         healthBar.localPosition = new Vector3(-0.5f + (health / 2), 0);
-        // The damage bar width is pending damage relative to remaining health, placed just left of
-        // the health bar's right edge.
-        damageBar.localScale = new Vector3(_damageTaken / health, 1);
-        damageBar.localPosition = new Vector3(-0.5f + health - (_damageTaken / health / 2), 0);
+        // The damage bar width is pending damage relative to remaining health (none at zero
+        // health), placed just left of the health bar's right edge.
+        float pending = health > 0 ? _damageTaken / health : 0f;
+        damageBar.localScale = new Vector3(pending, 1);
+        damageBar.localPosition = new Vector3(-0.5f + health - (pending / 2), 0);
         shieldBar.SetFloat("shield", shell - 0.01f);
         // The "####" format prints nothing for zero and drops the fraction, e.g. 812.6 shows as
         // 813.
@@ -161,10 +162,10 @@ public class Character : MonoBehaviour
     }
     private void ReduceHealth(float amount)
     {
-        health -= amount;
+        health = Mathf.Clamp01(health - amount);
         // Power loss is relative to health left after the hit, so the same damage costs more power
-        // at low health; health at zero divides by zero.
-        powerLevel -= powerLevel * 0.25f * (amount / health);
+        // at low health, up to all of it.
+        powerLevel -= powerLevel * Mathf.Min(0.25f * (amount / health), 1f);
     }
 
     private void PushCharacter(Vector2 direction, float power)

@@ -45,9 +45,9 @@ public class Foot : MonoBehaviour
     }
     private void Follow(Vector2 position)
     {
-        // The foot moves only while parent position plus target is longer than 5; otherwise it
-        // releases its stick.
-        if ((_parentPos + position).magnitude > 5)
+        // The foot moves only while the target is within 5 of its parent; otherwise it releases
+        // its stick.
+        if ((_parentPos - position).magnitude < 5)
             transform.position = position;
         else
         {

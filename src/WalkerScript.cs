@@ -19,9 +19,8 @@ public class WalkerScript : MonoBehaviour
     {
         if (col.CompareTag("Ground"))
         {
-            // The direction is the parent position minus itself, a zero vector; 64 is the layer 6
-            // mask.
-            RaycastHit2D hit = Physics2D.Raycast(_parentPos, new Vector2(_parentPos.x, _parentPos.y) - _parentPos, Mathf.Infinity , 64);
+            // The ray runs from the parent through this object; 64 is the layer 6 mask.
+            RaycastHit2D hit = Physics2D.Raycast(_parentPos, new Vector2(transform.position.x, transform.position.y) - _parentPos, Mathf.Infinity , 64);
             if(hit)
             {
                 _foot.StickTo(hit.point);

@@ -88,8 +88,8 @@ public class charBaseBehaviour : MonoBehaviour
             // Walled, horizontal velocity is zeroed while a small upward force slows the slide.
             rb.velocity = new Vector2(0, rb.velocity.y);
         }
-        // An all-zero quaternion is written to the wheel's rotation each step.
-        _wheel.transform.localRotation = new Quaternion(0, 0, 0, 0);
+        // The wheel's rotation is reset to the identity each step.
+        _wheel.transform.localRotation = Quaternion.identity;
     }
     private void LateUpdate()
     {
@@ -165,6 +165,12 @@ public class charBaseBehaviour : MonoBehaviour
             walled = false;
             canTurn = true;
         }
+    }
+    private void OnCollisionExit2D(Collision2D collision)
+    {
+        // Leaving the ground without a jump, as off a platform edge, is being in the air too.
+        if (collision.collider.tag == "Ground")
+            inAir = true;
     }
     private void Walled()
     {

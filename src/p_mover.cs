@@ -44,8 +44,9 @@ public class p_mover : MonoBehaviour
     }
     private void Awake()
     {
-        // Force is recomputed each Update from the frame time; this only seeds it.
-        _deltaForce = _force * Time.deltaTime;
+        // Force is recomputed each Update from the fixed time step, so jumps don't vary with the
+        // frame rate; this only seeds it.
+        _deltaForce = _force * Time.fixedDeltaTime;
         _inAir = true;
         // Starting in the air with no jumps means a jump needs a ground touch first.
         _jumpsleft = 0;
@@ -55,7 +56,7 @@ public class p_mover : MonoBehaviour
     // Update is called once per frame
     void Update()
     {
-        _deltaForce = _force * Time.deltaTime;
+        _deltaForce = _force * Time.fixedDeltaTime;
         if (m_Move.x == 0)
         {
             ChangeFootTargets(-Time.deltaTime * 2);

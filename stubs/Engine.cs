@@ -288,6 +288,7 @@ namespace UnityEngine
     public static class Time
     {
         public static float deltaTime => 0.02f;
+        public static float fixedDeltaTime => 0.02f;
         public static float time { get; internal set; }
     }
 

@@ -71,6 +71,7 @@ namespace UnityEngine
     public static class Mathf
     {
         public const float Infinity = float.PositiveInfinity;
+        public static float Min(float a, float b) => a < b ? a : b;
         public static float Clamp(float value, float min, float max) => Math.Max(min, Math.Min(max, value));
         public static float Clamp01(float value) => Clamp(value, 0, 1);
         public static float Sin(float f) => (float)Math.Sin(f);

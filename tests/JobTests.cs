@@ -67,6 +67,13 @@ public class JobTests
         Assert.Equal(0.85f, Width("EnemyHealth"), 4);
         Assert.Equal(-0.075f, Host.Find("EnemyHealth").transform.localPosition.x, 4);
         Assert.Equal(0f, Width("EnemyDamage"));
+        // A hit past the health left costs at most all the power, and the bars stay in place.
+        float power = enemy.PowerLevel;
+        enemy.TakeDamage(2, 4, 2, Vector2.zero);
+        Assert.InRange(enemy.PowerLevel, 0, power);
+        Do("wait 0.02");
+        Assert.Equal(0f, Width("EnemyHealth"));
+        Assert.Equal(0f, Width("EnemyDamage"));
     }
 
     [Fact]
@@ -122,6 +129,10 @@ public class JobTests
         Assert.Equal(20f, runner.velocity.y);
         Do("wait 0.02");
         Assert.True(animator.GetBool("inAir"));
+        // Leaving the ground without a jump is being in the air too: no jump there.
+        Do("touch Runner Ground", "part Runner Ground", "wait 0.02", "jump");
+        Assert.True(animator.GetBool("inAir"));
+        Assert.Equal(20f, runner.velocity.y);
     }
 
     [Fact]
@@ -150,6 +161,8 @@ public class JobTests
     {
         Do("key Return", "wait 0.02");
         Assert.Equal(Position("FootLBack"), Position("FootL"));
+        Do("touch LegL Ground");
+        Assert.True(Get<Foot>("FootL").GetStickStatus);
         Do("touch Warrior Ground", "move 1 0", "wait 0.04");
         Assert.Equal(0f, Position("FootL").y);
         Assert.Equal(0f, Position("FootR").y);
@@ -159,6 +172,9 @@ public class JobTests
         Assert.Equal(Position("FootRBack"), Position("FootR"));
         Do("touch FootL Ground");
         Assert.True(Get<AudioSource>("Ground").isPlaying);
+        // At the world origin too.
+        Do("key Space", "touch Warrior Ground", "wait 1.2");
+        Assert.Equal(Position("FootLFront").x, Position("FootL").x, 4);
     }
 
     [Fact]
