@@ -103,7 +103,7 @@ public class charBaseBehaviour : MonoBehaviour
                 _stickTime = 0;
                 if (_currentTurnRate >= _turnRate)
                 {
-                    Flip(-dir); ;
+                    Flip(-dir);
                 }
             }
             else
@@ -180,10 +180,8 @@ public class charBaseBehaviour : MonoBehaviour
     private void UpdateTexts()
     {
         float globalSpeed = Singleton.TurnToMetres(rb.velocity.magnitude);
-        string gTemp = globalSpeed.ToString("0.00");
-        string fTemp = _magnitudeX.ToString("0.00");
-        globalSpeedText.text = "Global Speed: " + gTemp + " m/s";
-        forwardSpeedText.text = "Forward Speed: " + fTemp + " m/s";
+        globalSpeedText.text = "Global Speed: " + globalSpeed.ToString("0.00") + " m/s";
+        forwardSpeedText.text = "Forward Speed: " + _magnitudeX.ToString("0.00") + " m/s";
     }
     public void Jump()
     {

@@ -29,6 +29,6 @@ public class dev_scripts : MonoBehaviour
     void SpawnObject()
     {
         // The clone is parented to the player and follows its movement.
-        GameObject clone = Instantiate(_object.gameObject, _player.transform);
+        Instantiate(_object, _player.transform);
     }
 }

@@ -186,7 +186,7 @@ public class p_mover : MonoBehaviour
             int layerMask = 1 << 6;
 
 
-            RaycastHit2D hit = Physics2D.Raycast(_moveBody.position, _rotateBody.transform.TransformDirection(direction - (i * direction * 1.2f), -5, 0), lengthOfRay, layerMask); ;
+            RaycastHit2D hit = Physics2D.Raycast(_moveBody.position, _rotateBody.transform.TransformDirection(direction - (i * direction * 1.2f), -5, 0), lengthOfRay, layerMask);
 
             if (hit)
             {
@@ -218,11 +218,10 @@ public class p_mover : MonoBehaviour
             _runTimer = 4f;
         else
             _runTimer += Time.deltaTime;
-        float rotation = 0;
 
         // ClampForce pushes any nonzero spin to at least min force, so the wheel always turns
         // visibly.
-        rotation = _walkWheel.rotation.eulerAngles.z - ClampForce(Time.deltaTime * (m_Move.x * 600) * _runTimer) * 3 * _deltaForce;
+        float rotation = _walkWheel.rotation.eulerAngles.z - ClampForce(Time.deltaTime * (m_Move.x * 600) * _runTimer) * 3 * _deltaForce;
         _walkWheel.eulerAngles = new Vector3(0, 0, rotation);
         ChangeFootTargets(Time.deltaTime);
         if (_rotateBody.velocity.magnitude < _maxForce)
@@ -240,9 +239,9 @@ public class p_mover : MonoBehaviour
         if (!_inAir)
         {
             RaycastHit2D hit = Physics2D.Raycast(transform.position, -Vector2.up, 2f);
-            GameObject eff = Instantiate(_jumpEffect, hit.point, _moveBody.transform.rotation);
+            Instantiate(_jumpEffect, hit.point, _moveBody.transform.rotation);
         }
-        GameObject jp = Instantiate(_jumpShockWave, transform.position, _rotateBody.transform.rotation);
+        Instantiate(_jumpShockWave, transform.position, _rotateBody.transform.rotation);
 
 
         fixDir = new Vector2((transform.TransformDirection(Vector2.up).x) / 2 + (m_Move.x * 2), 1).normalized;
