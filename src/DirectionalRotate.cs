@@ -7,7 +7,7 @@ public class DirectionalRotate : MonoBehaviour
     [SerializeField] private Rigidbody2D rb;
     private Vector2 dir;
     public Vector2 Dir { get { return dir; } }
-    private Vector2 lastRotation;
+    private Vector2 lastDirection;
     // Start is called before the first frame update
     void Start()
     {
@@ -24,8 +24,8 @@ public class DirectionalRotate : MonoBehaviour
             dir = rb.velocity;
         // Rotation is only rewritten when the direction changes, leaving the last rotation when
         // motion stops.
-        if(lastRotation != dir)
+        if(lastDirection != dir)
         transform.rotation = Quaternion.FromToRotation(Vector2.up, dir);
-        lastRotation = dir;
+        lastDirection = dir;
     }
 }

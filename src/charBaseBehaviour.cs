@@ -17,7 +17,7 @@ public class charBaseBehaviour : MonoBehaviour
     private float _stickTime = 0;
     private float _speed;
     private float maxSpeed = 47;
-    private float _magnitudeX, _verticalSpeed;
+    private float _forwardSpeed, _verticalSpeed;
     private float _turnRate = 0.3f;
 
     private Vector2 _move, _jump;
@@ -116,9 +116,9 @@ public class charBaseBehaviour : MonoBehaviour
         _animator.SetBool("walled", walled);
         _animator.SetBool("inAir", inAir);
         _verticalSpeed = Singleton.TurnToMetres(rb.velocity.y);
-        _magnitudeX = Singleton.TurnToMetres(rb.velocity.x * dir);
+        _forwardSpeed = Singleton.TurnToMetres(rb.velocity.x * dir);
         _animator.SetFloat("verticalSpeed", _verticalSpeed);
-        _animator.SetFloat("forwardSpeed", _magnitudeX);
+        _animator.SetFloat("forwardSpeed", _forwardSpeed);
         if (walled == false && inAir == false)
             _speedMultiplier = 1;
         UpdateTexts();
@@ -181,7 +181,7 @@ public class charBaseBehaviour : MonoBehaviour
     {
         float globalSpeed = Singleton.TurnToMetres(rb.velocity.magnitude);
         globalSpeedText.text = "Global Speed: " + globalSpeed.ToString("0.00") + " m/s";
-        forwardSpeedText.text = "Forward Speed: " + _magnitudeX.ToString("0.00") + " m/s";
+        forwardSpeedText.text = "Forward Speed: " + _forwardSpeed.ToString("0.00") + " m/s";
     }
     public void Jump()
     {
